@@ -1,0 +1,59 @@
+using AngleSharp;
+using Microsoft.Web.WebView2.DevTools.Dom;
+using Serenity;
+using Serenity.Extensions;
+using Serenity.Services;
+using Serenity.Web;
+using Shared;
+using System;
+using System.Data.Common;
+using System.Data.SqlClient;
+using System.Net.NetworkInformation;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+
+namespace Obsalin
+{
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.AutoDual)]
+    public partial class FrmOglasnikHr : FrmWithCallBack
+    {
+        private async void SaveDataList()
+        {
+            await SetDataList(true);
+        }
+
+        private async void ModuleEventHandler1_MealReadyEvent(object sender, EventArgs e)
+        {
+            var step = 0;
+            try
+            {
+                step = 1;
+
+                // NAVIGATE TO URL PAGE ---------------------------------------                
+                Session.Category = Category.Text;                
+                step = 2;
+                var id = GetCategoryId(Session.Category);
+
+                step = 3;
+                var link = UrlUtama + "/Ponuda/41/16/" + id;
+
+                step = 4;
+                if (Browser != null)
+                {
+                    this.Browser.WebView.Stop();
+
+                    // Call the navigation helper
+                    await Browser.NavigateAndWaitAsync(link, 30000);
+                }
+            }
+            catch (Exception ex)
+            {
+                string message = string.Format("Error on line: {0}, {1}", step, ex.Message);
+                AddLog(message, "ModuleEventHandler1_MealReadyEvent", true);
+            }
+        }
+
+    }
+}
