@@ -10,7 +10,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Timers;
 using System.Windows.Forms;
-using Z.ExtensionMethods;
 using Control = System.Windows.Forms.Control;
 using System.Collections.Concurrent;
 using Obsalin.Shared;

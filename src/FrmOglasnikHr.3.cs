@@ -1,10 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Obsalin.Basic;
-using Obsalin.Cls;
-using Obsalin.Extensions;
-using Obsalin.Helper;
-using Obsalin.Rs.Entities;
 using Sunny.UI;
 
 namespace Obsalin

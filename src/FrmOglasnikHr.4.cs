@@ -1,10 +1,4 @@
 using AngleSharp;
-using Microsoft.Web.WebView2.DevTools.Dom;
-using Serenity;
-using Serenity.Extensions;
-using Serenity.Services;
-using Serenity.Web;
-using Shared;
 using System;
 using System.Data.Common;
 using System.Data.SqlClient;
@@ -46,6 +40,14 @@ namespace Obsalin
 
                     // Call the navigation helper
                     await Browser.NavigateAndWaitAsync(link, 30000);
+
+                    step = 5;
+                    if (Session.IsProcessing)
+                    {
+                        await CollectLinks();
+                        if (Session.Targets.Count == 0) StopScrape();
+                        else await GetDetail();
+                    }
                 }
             }
             catch (Exception ex)

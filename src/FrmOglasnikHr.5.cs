@@ -11,8 +11,6 @@ using HtmlElement = WebView2.DevTools.Dom.HtmlElement;
 
 namespace Obsalin
 {
-    [System.Runtime.InteropServices.ComVisible(true)]
-    [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
     public partial class FrmOglasnikHr : FrmWithCallBack
     {
         public async Task GetDetail()
