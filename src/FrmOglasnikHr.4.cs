@@ -42,7 +42,7 @@ namespace Obsalin
                     await Browser.NavigateAndWaitAsync(link, 30000);
 
                     step = 5;
-                    if (Session.IsProcessing)
+                    if (Session.IsProcessing && Session.LastProcess == "")
                     {
                         await CollectLinks();
                         if (Session.Targets.Count == 0) StopScrape();

@@ -24,7 +24,7 @@ public class ScrapeTests
 
             Ui.Run(() => Ui.Get<UIComboTreeView>(form, "SaveToList").Nodes.Add("id1", "Leads").Checked = true);
             Ui.Post(start.PerformClick);
-            Ui.Until(() => Ui.SiteRequested("/Ponuda/41/16/7") && !Ui.Get<AppSession>(form, "Session").IsProcessing);
+            Ui.Until(() => Ui.Requested("/Ponuda/41/16/7") > 0 && !Ui.Get<AppSession>(form, "Session").IsProcessing);
             Ui.Run(() =>
             {
                 Assert.True(start.Enabled);
@@ -62,7 +62,7 @@ public class ScrapeTests
         var core = new CoreWebView2();
         var loaded = new TaskCompletionSource<bool>();
         core.NavigationCompleted += (s, e) => loaded.TrySetResult(e.IsSuccess);
-        core.Navigate(Ui.Site + "/oglas/1001.html");
+        core.Navigate(Ui.Site + "/oglas/1002.html");
         Assert.True(await loaded.Task);
         var driver = await core.CreateDevToolsContextAsync();
 

@@ -70,7 +70,7 @@ public class SettingsTests
             Ui.Until(() => Ui.Get<Browser>(form, "Browser") != before && Ui.Get<Browser>(form, "Browser").WebView.CoreWebView2 != null);
             var browser = Ui.Get<Browser>(form, "Browser");
             Assert.False(Ui.Run(() => browser.NavigateToAsync(Ui.Site + "/oglas/1003.html")).Result);
-            Assert.False(Ui.SiteRequested("/oglas/1003.html"));
+            Assert.Equal(0, Ui.Requested("/oglas/1003.html"));
             Assert.True(Ui.Run(() => browser.NavigateToAsync(Ui.Site + "/oglas/1002.html")).Result);
             Assert.True(before.WebView.IsDisposed);
         }

@@ -90,9 +90,9 @@ static class Ui
         });
     }
 
-    public static bool SiteRequested(string path)
+    public static int Requested(string path)
     {
-        lock (Requests) return Requests.Any(r => r != null && r.Contains("GET " + path + " "));
+        lock (Requests) return Requests.Count(r => r != null && r.Contains("GET " + path + " "));
     }
 
     /// <summary>A private member of the form, as the form's own code reads it.</summary>
