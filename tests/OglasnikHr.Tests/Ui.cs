@@ -96,14 +96,8 @@ static class Ui
     }
 
     /// <summary>A private member of the form, as the form's own code reads it.</summary>
-    public static T Get<T>(object owner, string name)
-    {
-        var type = owner.GetType();
-        while (type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) == null
-               && type.GetProperty(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) == null) type = type.BaseType;
-        var field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-        return (T)(field != null ? field.GetValue(owner) : type.GetProperty(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner));
-    }
+    public static T Get<T>(object owner, string name) =>
+        (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 
     public static void Call(object owner, string method) =>
         Run(() => owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, new object[] { owner, EventArgs.Empty }));
