@@ -34,11 +34,11 @@ public class ResumeTests
             form = OpenAfterAnUnfinishedRun(true);
             var result = Ui.Get<ResultView>(form, "Result");
             var proceed = Ui.Get<UISymbolButton>(form, "BtnContinue");
+            Ui.Until(() => proceed.Visible);
             Ui.Run(() =>
             {
                 Assert.Equal("earlier", Ui.Get<LogView>(form, "Log").Datas.Single().Message);
                 Assert.Equal("Ivan Horvat", result.Datas.Single().Name);
-                Assert.True(proceed.Visible);
                 proceed.PerformClick();
             });
             Ui.Until(() => result.Datas.Count == 2);

@@ -57,8 +57,10 @@ static class Ui
 
     public static void Run(Action a) => Host.Invoke(a);
 
+    static IAsyncResult Posted;
+
     /// <summary>Starts what may open a modal dialog, without waiting for it.</summary>
-    public static void Post(Action a) => Host.BeginInvoke(a);
+    public static void Post(Action a) => Posted = Host.BeginInvoke(a);
 
     public static void Until(Func<bool> done, int seconds = 20)
     {
@@ -73,21 +75,25 @@ static class Ui
     public static T Form<T>() where T : Form
     {
         T form = null;
-        Until(() => (form = Application.OpenForms.OfType<T>().LastOrDefault()) != null);
+        Until(() => (form = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && f.DialogResult == DialogResult.None)) != null);
         return form;
     }
 
-    /// <summary>Answers the open message dialog (with an input first, when given) and gives back its text.</summary>
+    /// <summary>
+    /// Answers the open message dialog (with an input first, when given), waits until what was posted has gone on
+    /// from it, and gives back its text.
+    /// </summary>
     public static string Answer(bool ok, string input = null)
     {
         var dialog = Form<UIMessageForm>();
-        return Run(() =>
+        var text = Run(() =>
         {
             if (input != null) dialog.Controls.OfType<TextBox>().Single().Text = input;
-            var text = dialog.Controls.OfType<Label>().Single().Text;
             ((Button)(ok ? dialog.AcceptButton : dialog.CancelButton)).PerformClick();
-            return text;
+            return dialog.Controls.OfType<Label>().Single().Text;
         });
+        Until(() => Posted.IsCompleted);
+        return text;
     }
 
     public static int Requested(string path)
