@@ -114,11 +114,11 @@ namespace Obsalin
                             {
                                 string clearPattern = (Module1.SERT("ŏĸŏŷŨ", 598999315) + token.Replace(Module1.SERT("链", 1593808085), "").Length.ToString()) + Module1.SERT("ꪠ", 195865309);
                                 string phonePhone = Regex.Replace(phone, clearPattern, "");
-                                if (phone.Substring(0, 3) == token)
+                                if (phone.Left(3) == token)
                                 {
                                     phone = token + phonePhone;
                                 }
-                                if (phone.Substring(0, 3) != token)
+                                if (phone.Left(3) != token)
                                 {
                                     phone = "";
                                 }
@@ -134,11 +134,11 @@ namespace Obsalin
                             {
                                 string clearPattern = (Module1.SERT("⪥⫒⪥⪝⪂", 2038311673) + token.Replace(Module1.SERT("韫", 14587840), "").Length.ToString()) + Module1.SERT("䇖", 76825003);
                                 string phonePhone = Regex.Replace(phone2, clearPattern, "");
-                                if (phone2.Substring(0, 3) == token)
+                                if (phone2.Left(3) == token)
                                 {
                                     phone2 = token + phonePhone;
                                 }
-                                if (phone2.Substring(0, 3) != token)
+                                if (phone2.Left(3) != token)
                                 {
                                     phone2 = "";
                                 }
@@ -173,7 +173,7 @@ namespace Obsalin
                         else
                         {
                             i = 11;
-                            Session.Targets.RemoveAll(x => x.Name == dbLead.Name);
+                            Session.Targets.RemoveAll(x => x.Url == dbLead.Url);
                             Result.AddData(dbLead);
                             Session.LastUpdate = DateTime.Now;
                             SaveSession(false);
@@ -220,7 +220,7 @@ namespace Obsalin
                     resultCount = resultCount + 1;
                 }
                 i = 16;
-                Browser.WebView.CoreWebView2.Navigate(redirectUrl);
+                if (redirectUrl != "") Browser.WebView.CoreWebView2.Navigate(redirectUrl);
                 string completedMessage = BaseConfig<Translations>.Current.Completed.Replace(Module1.SERT("", 1497219351), ToolName);
                 AddLog(completedMessage, Module1.SERT("⊧⊀⊈⊁", 1612391150), true);
                 ShowSuccessDialog(completedMessage, true);
@@ -228,6 +228,7 @@ namespace Obsalin
             catch (Exception ex2)
             {
                 AddLog(string.Format(Module1.SERT("", 485018400), i, ex2.Message), Module1.SERT("녆녱녱녬녱", 1214820611), true);
+                StopScrape();
             }
         }
     }
