@@ -53,7 +53,7 @@ namespace Obsalin.Shared
 
         /// <summary>
         /// The number with the format's prefix (between "{" and "}") in front of its own digits, its country code or
-        /// leading zero taken off; "" when those digits don't start with the initials.
+        /// leading zero taken off; "" when those digits start with none of the initials (separated by commas).
         /// </summary>
         public static string FormatPhone(string phone, string phoneFormat, string filterPhoneInitial)
         {
@@ -62,7 +62,7 @@ namespace Obsalin.Shared
             var digits = new string(phone.Where(char.IsDigit).ToArray());
             if (code != "" && digits.StartsWith(code)) digits = digits.Substring(code.Length);
             digits = digits.TrimStart('0');
-            return digits.StartsWith(filterPhoneInitial ?? "") ? prefix + digits : "";
+            return (filterPhoneInitial ?? "").Split(',').Any(digits.StartsWith) ? prefix + digits : "";
         }
     }
 

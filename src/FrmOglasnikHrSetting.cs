@@ -149,7 +149,7 @@ public partial class FrmOglasnikHrSetting : UIEditForm
         LblOptions.Text = ct.Options;
         IsSaveOnlyHasPhone.Text = ct.IsSaveOnlyHasPhone;
         LblInterval.Text = ct.Interval;
-        LblIntervalList.Text = ct.GetDetail;
+        LblIntervalList.Text = ct.List;
         LblIntervalNextPage.Text = ct.NextPage;
         LblIntervalDetail.Text = ct.GetDetail;
         LblSecond1.Text = ct.Seconds;
@@ -163,7 +163,7 @@ public partial class FrmOglasnikHrSetting : UIEditForm
         string text = "";
         try
         {
-            FilterPhoneInitial.Text = FilterPhoneInitial.Text.Replace(",", "");
+            FilterPhoneInitial.Text = FilterPhoneInitial.Text.Replace(" ", "");
             Session.Cfg.FilterPhoneInitial = FilterPhoneInitial.Text;
             if(!string.IsNullOrEmpty(PhoneFormat.Text) && !string.IsNullOrEmpty(FilterPhoneInitial.Text))
             {

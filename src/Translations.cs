@@ -23,6 +23,7 @@ namespace Obsalin
         public string IsLoadImages { get; set; } = "Load images";
         public string IsSaveOnlyHasPhone { get; set; } = "Save only leads with a phone";
         public string LimitResults { get; set; } = "Limit results";
+        public string List { get; set; } = "List";
         public string ListName { get; set; } = "Name of the new list";
         public string Login { get; set; } = "Login";
         public string Logs { get; set; } = "Logs";

@@ -38,7 +38,7 @@ public class ScrapeTests
 
     [Theory]
     [InlineData("+385 91 234 5678", "9", "+385912345678")]
-    [InlineData("091 555 1234", "9", "+385915551234")]
+    [InlineData("091 555 1234", "1,9", "+385915551234")]
     [InlineData("01 234 567", "9", "")]
     public void FormatPhonePutsThePrefixBeforeTheNumberWithTheInitials(string phone, string initials, string expected) =>
         Assert.Equal(expected, StringHelper.FormatPhone(phone, "Hrvatska {+385}", initials));

@@ -26,8 +26,8 @@ public class SettingsTests
             {
                 Assert.Equal("1", Ui.Get<UITextBox>(dialog, "IntervalDetailMin").Text);
                 Ui.Get<UIComboBox>(dialog, "PhoneFormat").SelectedIndex = 0;
-                Ui.Get<UITextBox>(dialog, "FilterPhoneInitial").Text = "9";
-                Assert.Equal("+38590000000" + Translations.Current.PhoneInitial, Ui.Get<UILabel>(dialog, "FilterPhoneInitialInfo").Text);
+                Ui.Get<UITextBox>(dialog, "FilterPhoneInitial").Text = "91, 92";
+                Assert.Equal("+385910000000,+385920000000" + Translations.Current.PhoneInitial, Ui.Get<UILabel>(dialog, "FilterPhoneInitialInfo").Text);
                 Ui.Get<UITextBox>(dialog, "IntervalDetailMin").Text = "2";
                 Ui.Get<UITextBox>(dialog, "IntervalDetailMax").Text = "";
                 Ui.Get<UITextBox>(dialog, "Password").Text = "secret";
@@ -36,7 +36,7 @@ public class SettingsTests
             });
             Ui.Until(() => dialog.IsDisposed);
             var saved = JsonConvert.DeserializeObject<AppSession>(File.ReadAllText(Path.Combine(App.DataFolder, "OglasnikHr.json"))).Cfg;
-            Assert.Equal((2, 500, true, "Hrvatska {+385}", "9"), (saved.IntervalDetailMin, saved.IntervalDetailMax, saved.IsSaveOnlyHasPhone, saved.PhoneFormat, saved.FilterPhoneInitial));
+            Assert.Equal((2, 500, true, "Hrvatska {+385}", "91,92"), (saved.IntervalDetailMin, saved.IntervalDetailMax, saved.IsSaveOnlyHasPhone, saved.PhoneFormat, saved.FilterPhoneInitial));
             Assert.NotEqual("secret", saved.Password);
 
             dialog = OpenSettings(form);
