@@ -80,7 +80,7 @@ namespace Obsalin
                 if (UrlsExists != UrlsNew)
                 {
                     
-                    Driver?.DisposeAsync();
+                    if (Driver != null) await Driver.DisposeAsync();
 
                 
                     Browser?.DisposeBrowser();
