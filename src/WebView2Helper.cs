@@ -8,18 +8,9 @@ namespace Obsalin
     /// <summary>Element look-ups that give null or nothing instead of throwing; with log, the failure goes to the debug output.</summary>
     public static class WebView2Helper
     {
-        public static async Task<HtmlElement> FindElementSafe(WebView2DevToolsContext driver, string selector, bool log)
-        {
-            try
-            {
-                return await driver.QuerySelectorAsync(selector);
-            }
-            catch (Exception ex)
-            {
-                if (log) App.Debug($"{selector}: {ex.Message}", nameof(FindElementSafe));
-                return null;
-            }
-        }
+        /// <summary>Asks once.</summary>
+        public static Task<HtmlElement> FindElementSafe(WebView2DevToolsContext driver, string selector, bool log) =>
+            driver.WaitElementSafe(selector, log, 0);
 
         public static async Task<HtmlElement> WaitElementSafe(this WebView2DevToolsContext driver, string selector, bool log, int timeout) =>
             (await driver.WaitElementsSafe(selector, log, timeout)).FirstOrDefault();

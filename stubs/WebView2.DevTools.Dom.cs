@@ -20,8 +20,6 @@ namespace WebView2.DevTools.Dom
 
         internal WebView2DevToolsContext(CoreWebView2 core) => this.core = core;
 
-        public Task<HtmlElement> QuerySelectorAsync(string selector) => Task.FromResult(HtmlElement.Of(core.Document.QuerySelector(selector)));
-
         public Task<HtmlElement[]> QuerySelectorAllAsync(string selector) =>
             Task.FromResult(core.Document.QuerySelectorAll(selector).Select(HtmlElement.Of).ToArray());
 
