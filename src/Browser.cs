@@ -17,7 +17,7 @@ namespace Obsalin
         public BrowserConfig Cfg { get; } = new BrowserConfig();
 
         /// <summary>Raised by InitDriver once the driver is ready.</summary>
-        public event EventHandler MealReadyEvent;
+        public event EventHandler DriverReady;
 
         public async Task InitBrowser()
         {
@@ -33,7 +33,7 @@ namespace Obsalin
             await InitBrowser();
             Driver = Driver ?? await WebView.CoreWebView2.CreateDevToolsContextAsync();
             if (url != "") await NavigateToAsync(url);
-            MealReadyEvent?.Invoke(this, EventArgs.Empty);
+            DriverReady?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Navigates and waits until the page has loaded or the timeout (ms) ran out; true when it loaded.</summary>

@@ -76,6 +76,6 @@ namespace Obsalin.Shared
 
     public static class DynamicCallSites
     {
-        public static CallSite<Action<CallSite, object, Account, string>> ThirdObjectStringSite;
+        public static CallSite<Action<CallSite, object, Account, string>> FrmMenuCallSite;
     }
 }

@@ -18,7 +18,7 @@ namespace Obsalin
             await SetDataList(true);
         }
 
-        private async void ModuleEventHandler1_MealReadyEvent(object sender, EventArgs e)
+        private async void Browser_DriverReady(object sender, EventArgs e)
         {
             var step = 0;
             try

@@ -91,7 +91,7 @@ namespace Obsalin
             return list;
         }
 
-        private async void toolStripClear_Click(object sender, EventArgs e)
+        private async void MnClearCache_Click(object sender, EventArgs e)
         {
             if (ShowAskDialog($"".SERT(),
                     $"".SERT(), UIStyle.Orange, false))

@@ -91,7 +91,7 @@ namespace Obsalin
             BtnActions.Click += BtnActions_Click;
             BtnAddList.Click += BtnAddList_Click;
             BtnRefreshList.Click += BtnRefreshList_Click;
-            MnClearCache.Click += toolStripClear_Click;
+            MnClearCache.Click += MnClearCache_Click;
             TimerWaiting.Tick += TimerWaiting_Tick;
             timerSaveSetting.Tick += timerSaveSetting_Tick;
             timerSaveToDb.Tick += timerSaveToDb_Tick;

@@ -25,7 +25,7 @@ namespace Obsalin
                 i = 1;
                 int index = 0;
                 int total = Session.Targets.Count;
-                Invoke(new Action(ShowBSForm));
+                Invoke(new Action(ShowProgress));
                 i = 2;
                 session = Session;
                 var list = (from x in session.Targets
@@ -177,15 +177,15 @@ namespace Obsalin
                             Result.AddData(dbLead);
                             Session.LastUpdate = DateTime.Now;
                             SaveSession(false);
-                            if (DynamicCallSites.ThirdObjectStringSite == null)
+                            if (DynamicCallSites.FrmMenuCallSite == null)
                             {
                                 Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[] array = new Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo[3];
                                 array[0] = Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.None, null);
                                 array[1] = Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null);
                                 array[2] = Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfo.Create(Microsoft.CSharp.RuntimeBinder.CSharpArgumentInfoFlags.UseCompileTimeType, null);
-                                DynamicCallSites.ThirdObjectStringSite = System.Runtime.CompilerServices.CallSite<Action<System.Runtime.CompilerServices.CallSite, object, Account, string>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ResultDiscarded, Module1.SERT("ɆɰɡɘɰɻɠɁɺɺɹɡɼɥ", 674431509), null, typeof(FrmOglasnikHr), array));
+                                DynamicCallSites.FrmMenuCallSite = System.Runtime.CompilerServices.CallSite<Action<System.Runtime.CompilerServices.CallSite, object, Account, string>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ResultDiscarded, Module1.SERT("ɆɰɡɘɰɻɠɁɺɺɹɡɼɥ", 674431509), null, typeof(FrmOglasnikHr), array));
                             }
-                            DynamicCallSites.ThirdObjectStringSite.Target(DynamicCallSites.ThirdObjectStringSite, FrmMenu, Account, Result.Datas.Count.ToString());
+                            DynamicCallSites.FrmMenuCallSite.Target(DynamicCallSites.FrmMenuCallSite, FrmMenu, Account, Result.Datas.Count.ToString());
                             i = 12;
                             Invoke(new Action(delegate
                             {

@@ -62,7 +62,7 @@ namespace Obsalin
             Browser.WebView.Dock = DockStyle.Fill;
             TabProcess.Controls.Add(Browser.WebView);
             Browser.WebView.BringToFront();
-            Browser.MealReadyEvent += ModuleEventHandler1_MealReadyEvent;
+            Browser.DriverReady += Browser_DriverReady;
             ApplyFilterUrls();
         }
 
@@ -93,7 +93,7 @@ namespace Obsalin
 
         void StopScrape() => Invoke(new Action(ShowStoppedState));
 
-        void ShowBSForm()
+        void ShowProgress()
         {
             Progres.Maximum = Session.Targets.Count;
             Progres.Value = 0;

@@ -62,7 +62,7 @@ public partial class FrmOglasnikHrSetting
         LblFilterUrls = Put(TabFilters, new UILabel(), 10, 10, 400);
         FilterUrls = Put(TabFilters, new UITextBox { Multiline = true, ScrollBars = ScrollBars.Vertical }, 10, 40, 520, 380);
 
-        Load += FrmInstagramSetting_Load;
+        Load += FrmOglasnikHrSetting_Load;
         PhoneFormat.SelectedIndexChanged += PhoneFormat_SelectedIndexChanged;
         FilterPhoneInitial.TextChanged += FilterPhoneInitial_TextChanged;
         IsSaveOnlyHasPhone.CheckedChanged += IsSaveOnlyHasPhone_CheckedChanged;

@@ -61,7 +61,7 @@ public partial class FrmOglasnikHrSetting : UIEditForm
         if (SdhInit) SetFilterPhoneInitial();
     }
 
-    private void FrmInstagramSetting_Load(object sender, EventArgs e)
+    private void FrmOglasnikHrSetting_Load(object sender, EventArgs e)
     {
         SetCfg(Session.Cfg);
         SdhInit = true;
