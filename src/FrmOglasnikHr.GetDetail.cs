@@ -17,23 +17,23 @@ namespace Obsalin
         {
             AppSession session;
             string redirectUrl;
-            int i = 0;
+            int step = 0;
             Session.LastProcess = Module1.SERT("δὲνεὺποὶἤσόἣδόσξἶἰπφόἩὫ", 2075073558);
             redirectUrl = "";
             try
             {
-                i = 1;
+                step = 1;
                 int index = 0;
                 int total = Session.Targets.Count;
                 Invoke(new Action(ShowProgress));
-                i = 2;
+                step = 2;
                 session = Session;
                 var list = (from x in session.Targets
                             select x).ToList();
                 foreach (LeadTarget lt in list)
                 {
                     if (!Session.IsProcessing) return;
-                    i = 3;
+                    step = 3;
                     Lead dbLead = Mapster.TypeAdapter.Adapt<Lead>(lt);
                     index = index + 1;
                     AddLog(string.Format(Module1.SERT("ጵ\u137Eጳ፮፦ጵ\u137Fጳ፡ጵ፼ጳ፧፮፴፮ጵ\u137Dጳ", 919671630), BaseConfig<Translations>.Current.GetDetail, index, total, dbLead.Name), Module1.SERT("潽潚潒潛", 26373940), true);
@@ -44,19 +44,19 @@ namespace Obsalin
                     dbLead.Country = Module1.SERT("", 1115484885);
                     string phone = "";
                     string phone2 = "";
-                    i = 6;
+                    step = 6;
                     string extId = "";
-                    HtmlElement? element1_1 = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("῁῁ᾊᾇᾘ\u1FB5ᾮᾍᾂᾏᾝᾝΐΈᾚᾁᾞῃᾊᾋᾚᾏᾇᾂᾝΈᾳ῁ᾊᾇᾘ῁῁ᾏ", 1510481902), true);
-                    if (element1_1 != null)
+                    HtmlElement? idElement = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("῁῁ᾊᾇᾘ\u1FB5ᾮᾍᾂᾏᾝᾝΐΈᾚᾁᾞῃᾊᾋᾚᾏᾇᾂᾝΈᾳ῁ᾊᾇᾘ῁῁ᾏ", 1510481902), true);
+                    if (idElement != null)
                     {
-                        extId = await element1_1.GetAttributeAsync(Module1.SERT("\uE884\uE89E\uE889\uE88A", 646113516));
+                        extId = await idElement.GetAttributeAsync(Module1.SERT("\uE884\uE89E\uE889\uE88A", 646113516));
                         dbLead.ExtId = extId.SplitLast(Module1.SERT("摸", 2133681239), false);
                     }
-                    i = 11;
-                    HtmlElement? element1 = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("", 2056162554), true);
-                    if (element1 != null)
+                    step = 11;
+                    HtmlElement? nameElement = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("", 2056162554), true);
+                    if (nameElement != null)
                     {
-                        dbLead.Name = await element1.GetInnerTextAsync();
+                        dbLead.Name = await nameElement.GetInnerTextAsync();
                         dbLead.Name = dbLead.Name.SplitBeforeLast(Module1.SERT("頖", 939628598));
                         dbLead.Name = dbLead.Name.TrimStart(new[] { (char)32 });
                     }
@@ -64,59 +64,59 @@ namespace Obsalin
                     {
                         dbLead.Name = Module1.SERT("\u07B5ޚޛޚލޙޛށއ", 1601636340);
                     }
-                    Lead? leadTarget = Result.Datas.Where(x => x.Name == dbLead.Name && x.Address == dbLead.Address).FirstOrDefault();
-                    if (leadTarget != null)
+                    Lead? sameLead = Result.Datas.Where(x => x.Name == dbLead.Name && x.Address == dbLead.Address).FirstOrDefault();
+                    if (sameLead != null)
                     {
-                        AddLog(string.Format(Module1.SERT("", 2118286596), i, dbLead.Url, BaseConfig<Translations>.Current.DuplicateData), Module1.SERT("掄掣掫探", 997090253), true);
+                        AddLog(string.Format(Module1.SERT("", 2118286596), step, dbLead.Url, BaseConfig<Translations>.Current.DuplicateData), Module1.SERT("掄掣掫探", 997090253), true);
                         Session.Targets.RemoveAll(x => x.Url == dbLead.Url);
                     }
                     else
                     {
-                        i = 9;
-                        HtmlElement? element1_2 = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("ფფႢႦႬ႐ႋႪႧႿჶწ႟ႮႧႮႭႤႥწ႖ფფႭႤႧႧႤႼႢႥႬღႸႢႩႧႢႥႬჱჱႪ႐ჺ႖", 1790447819), true);
-                        if (element1_2 != null)
+                        step = 9;
+                        HtmlElement? phoneElement = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("ფფႢႦႬ႐ႋႪႧႿჶწ႟ႮႧႮႭႤႥწ႖ფფႭႤႧႧႤႼႢႥႬღႸႢႩႧႢႥႬჱჱႪ႐ჺ႖", 1790447819), true);
+                        if (phoneElement != null)
                         {
-                            phone = await element1_2.GetAttributeAsync(Module1.SERT("", 138927698));
+                            phone = await phoneElement.GetAttributeAsync(Module1.SERT("", 138927698));
                             phone = phone.Replace(Module1.SERT("฻ٷ", 1357299004), "");
                         }
-                        HtmlElement? element1_3 = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("11wsyE^\u007f~l&Ascw\u007fu}w\u007f&B101", 1362781110), true);
-                        if (element1_3 != null)
+                        HtmlElement? phone2Element = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("11wsyE^\u007f~l&Ascw\u007fu}w\u007f&B101", 1362781110), true);
+                        if (phone2Element != null)
                         {
-                            phone2 = await element1_3.GetAttributeAsync(Module1.SERT("胠胺胭胮", 794067080));
+                            phone2 = await phone2Element.GetAttributeAsync(Module1.SERT("胠胺胭胮", 794067080));
                             phone2 = phone2.Replace(Module1.SERT("ﭏ", 1919919555), "");
                         }
-                        i = 11;
-                        HtmlElement? element1_4 = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("11wsyE^\u007f~l$Rqu\u007f}wt\u007f\"C100", 647271425), true);
-                        if (element1_4 != null)
+                        step = 11;
+                        HtmlElement? photoElement = await WebView2Helper.FindElementSafe(Driver, Module1.SERT("11wsyE^\u007f~l$Rqu\u007f}wt\u007f\"C100", 647271425), true);
+                        if (photoElement != null)
                         {
-                            dbLead.Photo = await element1_4.EvaluateFunctionAsync<string>(Module1.SERT("11wsyE^\u007f~l$Xy|syRqu\u007f}wt\u007f\"C100Xy|syl@t\u007f~string string̈́¨ͤͭͤͭͤͭxec}\u007fu", 790204534), element1_4);
+                            dbLead.Photo = await photoElement.EvaluateFunctionAsync<string>(Module1.SERT("11wsyE^\u007f~l$Xy|syRqu\u007f}wt\u007f\"C100Xy|syl@t\u007f~string string̈́¨ͤͭͤͭͤͭxec}\u007fu", 790204534), photoElement);
                         }
-                        i = 12;
-                        HtmlElement? element1_5 = await WebView2Helper.WaitElementSafe(Driver, Module1.SERT("11wsyE^\u007frj#9Rqu\u007f}wt\u007f9C100", 829423646), true, 30000);
-                        if (element1_5 != null)
+                        step = 12;
+                        HtmlElement? addressElement = await WebView2Helper.WaitElementSafe(Driver, Module1.SERT("11wsyE^\u007frj#9Rqu\u007f}wt\u007f9C100", 829423646), true, 30000);
+                        if (addressElement != null)
                         {
-                            string address = await element1_5.GetInnerTextAsync();
+                            string address = await addressElement.GetInnerTextAsync();
                             address = address.Trim();
                             dbLead.City = address.SplitLast(Module1.SERT("繺", 729316950), false);
                             dbLead.Address = address.SplitBeforeLast(Module1.SERT("榠", 1479960972));
                             dbLead.City = dbLead.City.Trim();
                             dbLead.Address = dbLead.Address.Trim();
                         }
-                        i = 15;
+                        step = 15;
                         dbLead.Search = Session.SearchKeyword;
                         dbLead.Category = Session.Category;
-                        i = 16;
+                        step = 16;
                         string token = StringHelper.GetBetween(Session.Cfg.PhoneFormat, Module1.SERT("\u0B98", 481627059), Module1.SERT("ℓ", 1519329594));
-                        i = 17;
+                        step = 17;
                         if (!(string.IsNullOrEmpty(phone)))
                         {
                             if (!Regex.IsMatch(phone, Module1.SERT("", 1684519317) + token + Module1.SERT("ܤ܆", 1742669656) + token))
                             {
                                 string clearPattern = (Module1.SERT("ŏĸŏŷŨ", 598999315) + token.Replace(Module1.SERT("链", 1593808085), "").Length.ToString()) + Module1.SERT("ꪠ", 195865309);
-                                string phonePhone = Regex.Replace(phone, clearPattern, "");
+                                string numberWithoutPrefix = Regex.Replace(phone, clearPattern, "");
                                 if (phone.Left(3) == token)
                                 {
-                                    phone = token + phonePhone;
+                                    phone = token + numberWithoutPrefix;
                                 }
                                 if (phone.Left(3) != token)
                                 {
@@ -127,16 +127,16 @@ namespace Obsalin
                             string matchPhone = Module1.SERT("⇘", 1558847878) + token;
                             dbLead.Phone = Regex.Replace(phone, matchPhone, Module1.SERT("毿", 1318874063));
                         }
-                        i = 18;
+                        step = 18;
                         if (!(string.IsNullOrEmpty(phone2)))
                         {
                             if (!Regex.IsMatch(phone2, Module1.SERT("", 1522312328) + token + Module1.SERT("\uDD08\uDD2A", 2049826164) + token))
                             {
                                 string clearPattern = (Module1.SERT("⪥⫒⪥⪝⪂", 2038311673) + token.Replace(Module1.SERT("韫", 14587840), "").Length.ToString()) + Module1.SERT("䇖", 76825003);
-                                string phonePhone = Regex.Replace(phone2, clearPattern, "");
+                                string numberWithoutPrefix = Regex.Replace(phone2, clearPattern, "");
                                 if (phone2.Left(3) == token)
                                 {
-                                    phone2 = token + phonePhone;
+                                    phone2 = token + numberWithoutPrefix;
                                 }
                                 if (phone2.Left(3) != token)
                                 {
@@ -147,7 +147,7 @@ namespace Obsalin
                             string matchPhone = Module1.SERT("퍥", 758502203) + token;
                             dbLead.Phone2 = Regex.Replace(phone2, matchPhone, Module1.SERT("右", 13784003));
                         }
-                        i = 21;
+                        step = 21;
                         if (!string.IsNullOrEmpty(dbLead.Phone)) dbLead.Phone = StringHelper.FormatPhone(dbLead.Phone, Session.Cfg.PhoneFormat, Session.Cfg.FilterPhoneInitial);
                         if (!string.IsNullOrEmpty(dbLead.Phone2)) dbLead.Phone2 = StringHelper.FormatPhone(dbLead.Phone2, Session.Cfg.PhoneFormat, Session.Cfg.FilterPhoneInitial);
                         if (dbLead.Phone == dbLead.Phone2)
@@ -159,20 +159,20 @@ namespace Obsalin
                             dbLead.Phone = dbLead.Phone2;
                             dbLead.Phone2 = null;
                         }
-                        i = 10;
-                        Lead? leadTarget2 = null;
+                        step = 10;
+                        Lead? sameNameLead = null;
                         if (!string.IsNullOrEmpty(dbLead.Phone))
                         {
-                            leadTarget2 = Result.Datas.Where(x => x.Name == dbLead.Name).FirstOrDefault();
+                            sameNameLead = Result.Datas.Where(x => x.Name == dbLead.Name).FirstOrDefault();
                         }
-                        if (leadTarget2 != null)
+                        if (sameNameLead != null)
                         {
-                            AddLog(string.Format(Module1.SERT("", 1639561892), i, dbLead.Url, BaseConfig<Translations>.Current.DuplicateData), Module1.SERT("\uF55B\uF57C\uF574\uF57D", 4584722), true);
+                            AddLog(string.Format(Module1.SERT("", 1639561892), step, dbLead.Url, BaseConfig<Translations>.Current.DuplicateData), Module1.SERT("\uF55B\uF57C\uF574\uF57D", 4584722), true);
                             Session.Targets.RemoveAll(x => x.Url == dbLead.Url);
                         }
                         else
                         {
-                            i = 11;
+                            step = 11;
                             Session.Targets.RemoveAll(x => x.Url == dbLead.Url);
                             Result.AddData(dbLead);
                             Session.LastUpdate = DateTime.Now;
@@ -186,12 +186,12 @@ namespace Obsalin
                                 DynamicCallSites.FrmMenuCallSite = System.Runtime.CompilerServices.CallSite<Action<System.Runtime.CompilerServices.CallSite, object, Account, string>>.Create(Microsoft.CSharp.RuntimeBinder.Binder.InvokeMember(Microsoft.CSharp.RuntimeBinder.CSharpBinderFlags.ResultDiscarded, Module1.SERT("ɆɰɡɘɰɻɠɁɺɺɹɡɼɥ", 674431509), null, typeof(FrmOglasnikHr), array));
                             }
                             DynamicCallSites.FrmMenuCallSite.Target(DynamicCallSites.FrmMenuCallSite, FrmMenu, Account, Result.Datas.Count.ToString());
-                            i = 12;
+                            step = 12;
                             Invoke(new Action(delegate
                             {
                                 Progres.Value += 1;
                             }));
-                            i = 13;
+                            step = 13;
                             if (Session.IsDebug)
                             {
                                 AddLog(JsonConvert.SerializeObject(dbLead), Module1.SERT("딴딓딛딒", 1210561917), true);
@@ -199,35 +199,35 @@ namespace Obsalin
                             if (!(Session.IsProcessing)) return;
                         }
                     }
-                    i = 13;
-                    int random = new RandomGenerator().RandomNumber(Session.Cfg.IntervalDetailMin, Session.Cfg.IntervalDetailMax);
-                    ShowWaiting(random);
-                    await Task.Delay(random * 1000);
+                    step = 13;
+                    int seconds = new RandomGenerator().RandomNumber(Session.Cfg.IntervalDetailMin, Session.Cfg.IntervalDetailMax);
+                    ShowWaiting(seconds);
+                    await Task.Delay(seconds * 1000);
                 }
-                i = 14;
+                step = 14;
                 StopScrape();
                 timerSaveSetting.Enabled = false;
                 Session.LastProcess = Module1.SERT("", 1516785555);
                 Session.LastUpdate = DateTime.Now;
                 SaveSession(false);
-                i = 15;
+                step = 15;
                 int waitLimit = 10000;
-                int resultCount = 0;
-                while (resultCount < (waitLimit / 100))
+                int waitCount = 0;
+                while (waitCount < (waitLimit / 100))
                 {
                     if (Result.Datas.Count(x => x.Progres < 2) == 0) break;
                     await Task.Delay(100);
-                    resultCount = resultCount + 1;
+                    waitCount = waitCount + 1;
                 }
-                i = 16;
+                step = 16;
                 if (redirectUrl != "") Browser.WebView.CoreWebView2.Navigate(redirectUrl);
                 string completedMessage = BaseConfig<Translations>.Current.Completed.Replace(Module1.SERT("", 1497219351), ToolName);
                 AddLog(completedMessage, Module1.SERT("⊧⊀⊈⊁", 1612391150), true);
                 ShowSuccessDialog(completedMessage, true);
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                AddLog(string.Format(Module1.SERT("", 485018400), i, ex2.Message), Module1.SERT("녆녱녱녬녱", 1214820611), true);
+                AddLog(string.Format(Module1.SERT("", 485018400), step, ex.Message), Module1.SERT("녆녱녱녬녱", 1214820611), true);
                 StopScrape();
             }
         }

@@ -8,14 +8,14 @@ namespace Obsalin
     {
         async void AfterLoginSucces()
         {
-            int attemptCount = 0;
+            int step = 0;
 
             try
             {
-                attemptCount = 1;
+                step = 1;
                 await SetDataList( false );
 
-                attemptCount = 2;
+                step = 2;
                 int waitLimit = 10000;
                 int waitCount = 0;
                 while ( waitCount < waitLimit / 100 )
@@ -28,11 +28,11 @@ namespace Obsalin
                     waitCount += 1;
                 }
 
-                attemptCount = 3;
+                step = 3;
                 await this.Browser.InitBrowser();
             } catch(Exception lastError )
             {
-                this.AddLog( $"{attemptCount}-{lastError.Message}" , "ERROR" , true );
+                this.AddLog( $"{step}-{lastError.Message}" , "ERROR" , true );
             }
 
 
@@ -40,11 +40,11 @@ namespace Obsalin
 
         private async void BtnProses_Click(object sender , EventArgs e)
         {
-            int failureCount = 0;
+            int step = 0;
 
             try
             {
-                failureCount = 1;
+                step = 1;
 
                 if (string.IsNullOrEmpty( SaveToList.Text ))
                 {
@@ -52,17 +52,17 @@ namespace Obsalin
                     return;
                 }
 
-                failureCount = 2;
+                step = 2;
                 BtnProses.Enabled = false;
 
-                failureCount = 3;
+                step = 3;
                 Session.Category = Category.Text;
                 Session.TargetLimit = Convert.ToInt32( LimitResults.Text );
 
                 Session.IsDebug = IsDebug.Checked;
                 Session.IsLoadImage = IsLoadImages.Checked;
 
-                failureCount = 4;
+                step = 4;
                 Session.LastProcess = "";
                 AddLog( Sunny.UI.BaseConfig<Translations>.Current.Starting , "" , true );
 
@@ -110,7 +110,7 @@ namespace Obsalin
                 Session.JmlUpdate = 0;
                 Session.JmlIgnored = 0;
 
-                failureCount = 5;
+                step = 5;
 
                 timerSaveSetting.Enabled = true;
                 timerSaveToDb.Enabled = true;
@@ -118,12 +118,12 @@ namespace Obsalin
                 Session.LastUpdate = DateTime.Now;
                 SaveSession( false );
 
-                failureCount = 6;
+                step = 6;
                 await this.Browser.InitDriver( "" );
 
             } catch(Exception lastError )
             {
-                AddLog( $"{failureCount}-{lastError.Message}" , "ERROR" , true );
+                AddLog( $"{step}-{lastError.Message}" , "ERROR" , true );
             }
 
         }

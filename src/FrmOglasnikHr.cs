@@ -16,9 +16,9 @@ namespace Obsalin
         }
 
 
-        public void AddLog(string Message, string Category = "Info", bool AddToDebug = true)
+        public void AddLog(string message, string category = "Info", bool addToDebug = true)
         {
-            if (Log != null) Log.AddData(ToolName, Message, Category, AddToDebug);
+            if (Log != null) Log.AddData(ToolName, message, category, addToDebug);
         }
 
         public void TranslateForm()
