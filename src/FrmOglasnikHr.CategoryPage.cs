@@ -38,7 +38,6 @@ namespace Obsalin
                 {
                     this.Browser.WebView.Stop();
 
-                    // Call the navigation helper
                     await Browser.NavigateAndWaitAsync(link, 30000);
 
                     step = 5;

@@ -93,8 +93,8 @@ namespace Obsalin
 
         private async void MnClearCache_Click(object sender, EventArgs e)
         {
-            if (ShowAskDialog($"".SERT(),
-                    $"".SERT(), UIStyle.Orange, false))
+            if (ShowAskDialog("".SERT(),
+                    "".SERT(), UIStyle.Orange, false))
             {
                 var loginUrl = await WebView2Helper.ClearCache(Browser.WebView);
                 if (!string.IsNullOrEmpty(loginUrl))

@@ -32,7 +32,7 @@ namespace Obsalin
 
                 Progres.Visible = true;
                 BtnExportToExcel.Visible = false;
-                Session.IsProcessing = true; ;
+                Session.IsProcessing = true;
                 Session.IsStopScroll = true;
                 BtnProses.Text = Translations.Current.Stop;
                 BtnProses.Enabled = true;
@@ -79,9 +79,7 @@ namespace Obsalin
         }
         private void AdvanceProgress()
         {
-            int val = Progres.Value;
-            ++val;
-            Progres.Value = val;
+            Progres.Value++;
         }
     }
 }

@@ -15,11 +15,9 @@ namespace Obsalin
     {
         public async Task GetDetail()
         {
-            AppSession session;
-            string redirectUrl;
+            string redirectUrl = "";
             int step = 0;
             Session.LastProcess = Module1.SERT("δὲνεὺποὶἤσόἣδόσξἶἰπφόἩὫ", 2075073558);
-            redirectUrl = "";
             try
             {
                 step = 1;
@@ -27,15 +25,13 @@ namespace Obsalin
                 int total = Session.Targets.Count;
                 Invoke(new Action(ShowProgress));
                 step = 2;
-                session = Session;
-                var list = (from x in session.Targets
-                            select x).ToList();
+                var list = Session.Targets.ToList();
                 foreach (LeadTarget lt in list)
                 {
                     if (!Session.IsProcessing) return;
                     step = 3;
-                    Lead dbLead = Mapster.TypeAdapter.Adapt<Lead>(lt);
-                    index = index + 1;
+                    Lead dbLead = lt.Adapt<Lead>();
+                    index++;
                     AddLog(string.Format(Module1.SERT("ጵ\u137Eጳ፮፦ጵ\u137Fጳ፡ጵ፼ጳ፧፮፴፮ጵ\u137Dጳ", 919671630), BaseConfig<Translations>.Current.GetDetail, index, total, dbLead.Name), Module1.SERT("潽潚潒潛", 26373940), true);
                     redirectUrl = dbLead.Url;
                     await Browser.NavigateAndWaitAsync(dbLead.Url, 30000);
@@ -58,7 +54,7 @@ namespace Obsalin
                     {
                         dbLead.Name = await nameElement.GetInnerTextAsync();
                         dbLead.Name = dbLead.Name.SplitBeforeLast(Module1.SERT("頖", 939628598));
-                        dbLead.Name = dbLead.Name.TrimStart(new[] { (char)32 });
+                        dbLead.Name = dbLead.Name.TrimStart(' ');
                     }
                     else
                     {
@@ -108,7 +104,7 @@ namespace Obsalin
                         step = 16;
                         string token = StringHelper.GetBetween(Session.Cfg.PhoneFormat, Module1.SERT("\u0B98", 481627059), Module1.SERT("ℓ", 1519329594));
                         step = 17;
-                        if (!(string.IsNullOrEmpty(phone)))
+                        if (!string.IsNullOrEmpty(phone))
                         {
                             if (!Regex.IsMatch(phone, Module1.SERT("", 1684519317) + token + Module1.SERT("ܤ܆", 1742669656) + token))
                             {
@@ -128,7 +124,7 @@ namespace Obsalin
                             dbLead.Phone = Regex.Replace(phone, matchPhone, Module1.SERT("毿", 1318874063));
                         }
                         step = 18;
-                        if (!(string.IsNullOrEmpty(phone2)))
+                        if (!string.IsNullOrEmpty(phone2))
                         {
                             if (!Regex.IsMatch(phone2, Module1.SERT("", 1522312328) + token + Module1.SERT("\uDD08\uDD2A", 2049826164) + token))
                             {
@@ -196,7 +192,7 @@ namespace Obsalin
                             {
                                 AddLog(JsonConvert.SerializeObject(dbLead), Module1.SERT("딴딓딛딒", 1210561917), true);
                             }
-                            if (!(Session.IsProcessing)) return;
+                            if (!Session.IsProcessing) return;
                         }
                     }
                     step = 13;
@@ -217,7 +213,7 @@ namespace Obsalin
                 {
                     if (Result.Datas.Count(x => x.Progres < 2) == 0) break;
                     await Task.Delay(100);
-                    waitCount = waitCount + 1;
+                    waitCount++;
                 }
                 step = 16;
                 if (redirectUrl != "") Browser.WebView.CoreWebView2.Navigate(redirectUrl);

@@ -70,32 +70,20 @@ namespace Obsalin
 
             if (frm.IsOK == true)
             {
-               
                 SaveSession(true);
 
-               
                 var UrlsNew = Session.Cfg.FilterUrls;
 
-               
                 if (UrlsExists != UrlsNew)
                 {
-                    
                     if (Driver != null) await Driver.DisposeAsync();
 
-                
                     Browser?.DisposeBrowser();
 
-                  
                     SetupBrowser();
 
-                    
                     await Browser.InitBrowser();
-
-                    UrlsNew = null;
                 }
-
-               
-                UrlsExists = null;
             }
 
             frm.Dispose();

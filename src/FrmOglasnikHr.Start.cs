@@ -66,7 +66,7 @@ namespace Obsalin
                 Session.LastProcess = "";
                 AddLog( Sunny.UI.BaseConfig<Translations>.Current.Starting , "" , true );
 
-                ((dynamic)FrmMenu).AfterClickSearch( Account , "今" );
+                FrmMenu.AfterClickSearch( Account , "今" );
                  
                 Log.ClearData();
                 Result.ClearData();
@@ -98,7 +98,7 @@ namespace Obsalin
                 BtnActions.Enabled = false;
 
                 Progres.Visible = false;
-                BtnExportToExcel.Visible = Result.Datas.Count > 0 ? true : false;
+                BtnExportToExcel.Visible = Result.Datas.Count > 0;
 
                 Session.Page = 1;
                 Session.ScrollKe = 1;

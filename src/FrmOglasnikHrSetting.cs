@@ -87,12 +87,12 @@ public partial class FrmOglasnikHrSetting : UIEditForm
             Session.Cfg.PhoneFormat = PhoneFormat.Text;
             Session.Cfg.FilterPhoneInitial = FilterPhoneInitial.Text;
             step = 2;
-            if (IntervalListMin.Text == "") IntervalListMin.Text = ("100");
-            if (IntervalListMax.Text == "") IntervalListMax.Text = ("500");
-            if (IntervalNextPageMin.Text == "") IntervalNextPageMin.Text = ("100");
-            if (IntervalNextPageMax.Text == "") IntervalNextPageMax.Text = ("500");
-            if (IntervalDetailMin.Text == "") IntervalDetailMin.Text = ("100");
-            if (IntervalDetailMax.Text == "") IntervalDetailMax.Text = ("500");
+            if (IntervalListMin.Text == "") IntervalListMin.Text = "100";
+            if (IntervalListMax.Text == "") IntervalListMax.Text = "500";
+            if (IntervalNextPageMin.Text == "") IntervalNextPageMin.Text = "100";
+            if (IntervalNextPageMax.Text == "") IntervalNextPageMax.Text = "500";
+            if (IntervalDetailMin.Text == "") IntervalDetailMin.Text = "100";
+            if (IntervalDetailMax.Text == "") IntervalDetailMax.Text = "500";
             if (FilterUrls.Text.Right(1) == "|") FilterUrls.Text = FilterUrls.Text.Left(FilterUrls.Text.Length - 1);
             step = 3;
             Session.Cfg.Username = Username.Text;
@@ -129,12 +129,12 @@ public partial class FrmOglasnikHrSetting : UIEditForm
             Password.Text = cfg.Password.DecryptRSA("");
         }
         IsSaveOnlyHasPhone.Checked = cfg.IsSaveOnlyHasPhone;
-        IntervalListMin.Text = cfg.IntervalListMin + ("");
-        IntervalListMax.Text = cfg.IntervalListMax + ("");
-        IntervalNextPageMin.Text = cfg.IntervalNextPageMin + ("");
-        IntervalNextPageMax.Text = cfg.IntervalNextPageMax + ("");
-        IntervalDetailMin.Text = cfg.IntervalDetailMin + ("");
-        IntervalDetailMax.Text = cfg.IntervalDetailMax + ("");
+        IntervalListMin.Text = cfg.IntervalListMin.ToString();
+        IntervalListMax.Text = cfg.IntervalListMax.ToString();
+        IntervalNextPageMin.Text = cfg.IntervalNextPageMin.ToString();
+        IntervalNextPageMax.Text = cfg.IntervalNextPageMax.ToString();
+        IntervalDetailMin.Text = cfg.IntervalDetailMin.ToString();
+        IntervalDetailMax.Text = cfg.IntervalDetailMax.ToString();
         FilterUrls.Text = cfg.FilterUrls;
     }
     public void TranslateForm()
