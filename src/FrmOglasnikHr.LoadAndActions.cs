@@ -68,7 +68,7 @@ namespace Obsalin
             frm.Render();
             frm.ShowDialog();
 
-            if (frm.IsOK == true)
+            if (frm.IsOK)
             {
                 SaveSession(true);
 
